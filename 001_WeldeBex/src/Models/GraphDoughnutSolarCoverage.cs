@@ -1,0 +1,13 @@
+using WeldeBex.Resources;
+
+namespace WeldeBex.Models
+{
+    /// <summary>
+    /// Hides the base FormattedTitle, so it only applies when the object is typed as this class.
+    /// </summary>
+    public class GraphDoughnutSolarCoverage : GraphDoughnut
+    {
+        public new string FormattedTitle => string.Format(Title, ValueInTitle <= 0 ? string.Format(" : {0}%", ValueInTitle) : "")
+            + (ValueInTitle > 100 ? ". " + AppResources.AutarkyGraphSolarCoverageTitleProduceMore : "");
+    }
+}

@@ -1,0 +1,17 @@
+using Android.App;
+using WeldeBex.Utils;
+using Xamarin.Forms;
+
+namespace WeldeBex.Droid.Utils
+{
+    public class CloseApplication : ICloseApplication
+    {
+        /// <summary>
+        /// FinishAffinity closes every activity in this task, not only the current one.
+        /// </summary>
+        public void closeApplication()
+        {
+            ((Activity)MainActivity.Instance).FinishAffinity();
+        }
+    }
+}
