@@ -7,6 +7,7 @@ using WeldeBex.Storage;
 using WeldeBex.REST;
 using WeldeBex.Models;
 using System.Net;
+using System.Globalization;
 
 namespace WeldeBex
 {
@@ -20,11 +21,15 @@ namespace WeldeBex
         public App()
         {
             Syncfusion.Licensing.SyncfusionLicenseProvider.RegisterLicense("YOUR_SYNCFUSION_LICENSE_KEY");
+            // The language picked on the login page outlives the app.
+            string localization = Storage.Storage.CurrentLocalization();
+            if (localization.Length > 0)
+                CultureInfo.DefaultThreadCurrentCulture = CultureInfo.DefaultThreadCurrentUICulture = new CultureInfo(localization);
             InitializeComponent();
             MainPage = new NavigationPage(new Pages.LaunchScreen());
             IsAppAsleep = false;
-            App.APIRoot = "https://api.portal.example/api/v1/";
-            App.APIv2Root = "https://portal-api2.example/api/v2.0.0";
+            App.APIRoot = Environment.GetEnvironmentVariable("WELDEBEX_API_ROOT") ?? "https://api.portal.example/api/v1/";
+            App.APIv2Root = Environment.GetEnvironmentVariable("WELDEBEX_APIV2_ROOT") ?? "https://portal-api2.example/api/v2.0.0";
         }
 
         protected override void OnStart()

@@ -35,8 +35,8 @@ namespace WeldeBex
         {
             get => new List<ChartDataPoint>()
             {
-                new ChartDataPoint(Resources.AppResources.DailyEnergyYesterdayLabel , double.IsNaN(YesterdayPower) ? 0 : YesterdayPower),
-                new ChartDataPoint(Resources.AppResources.DailyEnergyTodayLabel , double.IsNaN(TodayPower) ? 0 : TodayPower)
+                new ChartDataPoint(WeldeBex.Resources.AppResources.DailyEnergyYesterdayLabel , double.IsNaN(YesterdayPower) ? 0 : YesterdayPower),
+                new ChartDataPoint(WeldeBex.Resources.AppResources.DailyEnergyTodayLabel , double.IsNaN(TodayPower) ? 0 : TodayPower)
             };
         }
 

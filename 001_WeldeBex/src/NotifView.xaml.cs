@@ -68,7 +68,7 @@ namespace WeldeBex
 
         async void OnTap(object sender, ItemTappedEventArgs e)
         {
-            await Application.Current.MainPage.DisplayAlert(Resources.AppResources.MessagePopUpTitle, e.Item.ToString(), "Ok");
+            await Application.Current.MainPage.DisplayAlert(WeldeBex.Resources.AppResources.MessagePopUpTitle, e.Item.ToString(), "Ok");
         }
     }
     public class MessageCell : TextCell

@@ -77,7 +77,7 @@ namespace WeldeBex.REST
             return (responseCode, summary);
         }
 
-        private string FormatDateRange(DateRange dateRange)
+        internal static string FormatDateRange(DateRange dateRange)
         {
             // The end is the last second of ToDate. Example: for ToDate 2nd the range ends at 2nd
             // 23:59:59, in sortable "s" format, which has no time zone.

@@ -3,7 +3,6 @@ using WeldeBex.Models;
 using WeldeBex.REST;
 using Xamarin.Essentials;
 using WeldeBex.Storage;
-using WeldeBex.Constants;
 using System;
 using Xamarin.Forms;
 

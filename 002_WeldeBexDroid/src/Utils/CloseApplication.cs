@@ -2,6 +2,7 @@ using Android.App;
 using WeldeBex.Utils;
 using Xamarin.Forms;
 
+[assembly: Dependency(typeof(WeldeBex.Droid.Utils.CloseApplication))]
 namespace WeldeBex.Droid.Utils
 {
     public class CloseApplication : ICloseApplication

@@ -1,0 +1,8 @@
+using Xamarin.Forms;
+
+namespace WeldeBex.Custom
+{
+    public class CustomTabbedPage : TabbedPage
+    {
+    }
+}
