@@ -37,8 +37,16 @@ namespace Xamarin.Forms.Platform.Android
             application?.SendSleep();
         }
 
+        /// <summary>
+        /// Back closes the open side menu first, as the drawer does.
+        /// </summary>
         public override void OnBackPressed()
         {
+            if (application?.MainPage is FlyoutPage flyoutPage && flyoutPage.IsPresented)
+            {
+                flyoutPage.IsPresented = false;
+                return;
+            }
             if (application?.MainPage?.SendBackButtonPressed() == true)
                 return;
             base.OnBackPressed();

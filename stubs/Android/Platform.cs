@@ -141,7 +141,8 @@ namespace Xamarin.Forms.Platform.Android
         }
 
         /// <summary>
-        /// Builds one view per item from the item template, and sizes it to the items view.
+        /// Builds one view per item from the item template, and sizes it to the items view; a
+        /// carousel shows new items from the first.
         /// </summary>
         static void FillItems(ItemsView itemsView)
         {
@@ -160,6 +161,8 @@ namespace Xamarin.Forms.Platform.Android
                     itemsView.AddLogicalChild(view);
                     views.Add(view);
                 }
+                if (itemsView is CarouselView carousel)
+                    carousel.Position = 0;
             }
             var bounds = new Rectangle(0, 0, itemsView.Width, itemsView.Height);
             foreach (var view in views.OfType<VisualElement>())

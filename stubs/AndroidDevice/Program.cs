@@ -28,14 +28,30 @@ namespace AndroidDevice
             Looper.MainLooper.Loop();
         }
 
+        /// <summary>
+        /// Each action waits until the screen has been drawn after the one before, as a user does.
+        /// </summary>
         static void ReadActions()
         {
             string line;
+            var drawn = new SemaphoreSlim(0);
+            Action onIdle = null;
+            onIdle = () =>
+            {
+                Looper.MainLooper.Idle -= onIdle;
+                drawn.Release();
+            };
             while ((line = Console.ReadLine()) != null)
             {
                 var action = line.Trim();
-                if (action.Length > 0 && !action.StartsWith("#"))
-                    Looper.MainLooper.Post(() => Run(action));
+                if (action.Length == 0 || action.StartsWith("#"))
+                    continue;
+                Looper.MainLooper.Post(() =>
+                {
+                    Run(action);
+                    Looper.MainLooper.Idle += onIdle;
+                });
+                drawn.Wait();
             }
             ActivityTask.MoveToBackground();
             Looper.MainLooper.Quit();

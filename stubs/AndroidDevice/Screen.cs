@@ -88,7 +88,8 @@ namespace AndroidDevice
                     return $"Image{name}: {Picture(image.Source)}";
                 case ListView listView:
                     return $"List{name}:" + string.Concat(Rows(listView).Select(row =>
-                        "\n    Row: \"" + TextOf(row) + (row is TextCell cell && cell.Detail != null ? "\" \"" + cell.Detail : "") + "\""));
+                        "\n    Row: \"" + TextOf(row) + (row is TextCell cell && cell.Detail != null ? "\" \"" + cell.Detail : "") + "\""
+                        + (row is ViewCell viewCell ? string.Concat(Inside(viewCell.View).OfType<Image>().Select(image => " " + Picture(image.Source))) : "")));
                 case CarouselView carousel:
                     return $"Carousel{name}: page {carousel.Position + 1}";
                 case AbsoluteLayout layout when layout.Children.Count > 0 && layout.Children.All(child => child is Ellipse):
@@ -111,7 +112,8 @@ namespace AndroidDevice
         static string Day(DateTime date) => date.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture);
 
         /// <summary>
-        /// A picture is told by the MD5 of its bytes, as the screen cannot show it.
+        /// The screen cannot show a picture: it is named by the app resource with the same bytes,
+        /// else by the MD5 of its bytes.
         /// </summary>
         static string Picture(ImageSource source)
         {
@@ -119,13 +121,21 @@ namespace AndroidDevice
             {
                 case FileImageSource file: return file.File;
                 case IStreamImageSource stream:
-                    using (var bytes = new MemoryStream())
+                    var bytes = Bytes(System.Threading.Tasks.Task.Run(() => stream.GetStreamAsync()).Result);
+                    var assembly = Application.Current.GetType().Assembly;
+                    var resource = assembly.GetManifestResourceNames().FirstOrDefault(name => Bytes(assembly.GetManifestResourceStream(name)).SequenceEqual(bytes));
                     using (var md5 = MD5.Create())
-                    {
-                        System.Threading.Tasks.Task.Run(() => stream.GetStreamAsync()).Result.CopyTo(bytes);
-                        return "#" + BitConverter.ToString(md5.ComputeHash(bytes.ToArray())).Replace("-", "").Substring(0, 8).ToLowerInvariant();
-                    }
+                        return resource ?? "#" + BitConverter.ToString(md5.ComputeHash(bytes)).Replace("-", "").Substring(0, 8).ToLowerInvariant();
                 default: return "none";
+            }
+        }
+
+        static byte[] Bytes(Stream stream)
+        {
+            using (var bytes = new MemoryStream())
+            {
+                stream.CopyTo(bytes);
+                return bytes.ToArray();
             }
         }
 

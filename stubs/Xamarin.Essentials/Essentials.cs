@@ -57,7 +57,7 @@ namespace Xamarin.Essentials
 
         public static Task OpenAsync(Uri uri)
         {
-            Console.WriteLine("[open] " + uri.OriginalString);
+            Console.WriteLine("[open] " + uri);
             return Task.CompletedTask;
         }
     }

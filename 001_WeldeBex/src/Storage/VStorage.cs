@@ -9,7 +9,7 @@ namespace WeldeBex.Storage
 {
     /// <summary>
     /// Holds the last fetched installation data in memory for the UI. GetInstallData must run first
-    /// because it creates the REST clients used by GetAvailabilityDates and CancelRunningRequests.
+    /// because it creates the REST client used by CancelRunningRequests.
     /// </summary>
     public static class VStorage
     {
@@ -59,6 +59,7 @@ namespace WeldeBex.Storage
 
         public static async Task GetAvailabilityDates()
         {
+            restDataLogs ??= new RestDatalog();
             var password = await Storage.PasswordHashAsync();
             var user = await Storage.UserHashAsync();
             var idInstallation = Storage.CurrentInstallationID();
