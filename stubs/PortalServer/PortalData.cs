@@ -134,53 +134,23 @@ public sealed class PortalStore
 
     public static PortalStore Load(string path)
     {
-        var options = new JsonSerializerOptions
-        {
-            PropertyNameCaseInsensitive = true,
-            ReadCommentHandling = JsonCommentHandling.Skip,
-            AllowTrailingCommas = true,
-        };
-        var data = JsonSerializer.Deserialize<DataFile>(File.ReadAllText(path), options)
-                   ?? throw new InvalidDataException("the file holds no data");
-        var ids = new HashSet<int>();
+        var options = new JsonSerializerOptions { PropertyNameCaseInsensitive = true };
+        var data = JsonSerializer.Deserialize<DataFile>(File.ReadAllText(path), options)!;
         foreach (var user in data.Users)
         {
-            if (string.IsNullOrEmpty(user.Email) || string.IsNullOrEmpty(user.Password))
-                throw new InvalidDataException("every user needs an email and a password");
             user.UserHash = Portal.Sha256Hex(user.Email.ToLowerInvariant());
             user.PasswordHash = Portal.Md5Hex(user.Password);
-            foreach (var inst in user.Installations)
-            {
-                if (!ids.Add(inst.Id))
-                    throw new InvalidDataException($"installation id {inst.Id} is used twice");
-                foreach (var day in inst.Readings)
-                {
-                    if (day.Hours.Length != 24 || day.Hours.Any(r => r.Length != 4))
-                        throw new InvalidDataException($"installation {inst.Id}, day {day.Day}: expected 24 rows of 4 numbers");
-                }
-                if (inst.Readings.Select(d => d.Day).Distinct().Count() != inst.Readings.Count)
-                    throw new InvalidDataException($"installation {inst.Id}: a day appears twice in readings");
-                foreach (var m in inst.Messages)
-                {
-                    if (!TimeSpan.TryParseExact(m.Time, new[] { @"hh\:mm\:ss", @"hh\:mm" }, CultureInfo.InvariantCulture, out m.TimeOfDay))
-                        throw new InvalidDataException($"message {m.Id}: time '{m.Time}' is not HH:mm:ss");
-                }
-            }
+            foreach (var message in user.Installations.SelectMany(inst => inst.Messages))
+                message.TimeOfDay = TimeSpan.Parse(message.Time, CultureInfo.InvariantCulture);
         }
         return new PortalStore(data);
     }
 
-    /// <summary>The user whose hashes match the headers (hex compared without regard to case), or null.</summary>
+    /// <summary>The user whose hashes match the headers, or null.</summary>
     public UserData? FindUser(string? userHash, string? passwordHash)
     {
-        if (string.IsNullOrEmpty(userHash) || string.IsNullOrEmpty(passwordHash))
-            return null;
         lock (gate)
-        {
-            return users.FirstOrDefault(u =>
-                string.Equals(u.UserHash, userHash.Trim(), StringComparison.OrdinalIgnoreCase) &&
-                string.Equals(u.PasswordHash, passwordHash.Trim(), StringComparison.OrdinalIgnoreCase));
-        }
+            return users.FirstOrDefault(u => u.UserHash == userHash && u.PasswordHash == passwordHash);
     }
 
     public void RemoveUser(UserData user)
@@ -192,8 +162,6 @@ public sealed class PortalStore
 public static class Portal
 {
     public const string DateFormat = "yyyy-MM-dd'T'HH:mm:ss";
-    private static readonly string[] InputFormats =
-        { DateFormat, "yyyy-MM-dd'T'HH:mm", "yyyy-MM-dd'T'HH:mm:ss.FFFFFFF", "yyyy-MM-dd" };
 
     public static string Sha256Hex(string s) => Convert.ToHexStringLower(SHA256.HashData(Encoding.UTF8.GetBytes(s)));
     public static string Md5Hex(string s) => Convert.ToHexStringLower(MD5.HashData(Encoding.UTF8.GetBytes(s)));
@@ -215,16 +183,11 @@ public static class Portal
         return map.TryGetValue("en", out var en) ? en : texts.Values.First();
     }
 
-    /// <summary>Parses from/to as sent by the app (local time, no zone). Null when missing, unreadable or inverted.</summary>
-    public static (DateTime From, DateTime To)? Range(HttpRequest request)
-    {
-        if (!TryDate(request.Query["from"], out var from) || !TryDate(request.Query["to"], out var to) || to < from)
-            return null;
-        return (from, to);
-    }
+    /// <summary>Parses from/to as sent by the app (local time, no zone).</summary>
+    public static (DateTime From, DateTime To) Range(HttpRequest request) =>
+        (ParseDate(request.Query["from"]), ParseDate(request.Query["to"]));
 
-    private static bool TryDate(string? s, out DateTime value) =>
-        DateTime.TryParseExact(s?.Trim(), InputFormats, CultureInfo.InvariantCulture, DateTimeStyles.None, out value);
+    private static DateTime ParseDate(string? s) => DateTime.ParseExact(s!, DateFormat, CultureInfo.InvariantCulture);
 
     /// <summary>The reading days of an installation as (midnight, data), oldest first.</summary>
     public static List<(DateTime Date, DayData Data)> Days(InstallationData inst, DateTime today) =>

@@ -2,22 +2,9 @@
 using System.Text.Encodings.Web;
 using PortalServer;
 
-if (args.Length < 1 || args.Length > 2 || !int.TryParse(args[0], out var port) || port < 1 || port > 65535)
-{
-    Console.Error.WriteLine("usage: PortalServer <port> [data-file]");
-    return 2;
-}
-var dataPath = args.Length > 1 ? Path.GetFullPath(args[1]) : Path.Combine(AppContext.BaseDirectory, "data.json");
-PortalStore store;
-try
-{
-    store = PortalStore.Load(dataPath);
-}
-catch (Exception e)
-{
-    Console.Error.WriteLine($"PortalServer: cannot load {dataPath}: {e.Message}");
-    return 1;
-}
+// Command line: PortalServer <port> [data-file]
+var port = int.Parse(args[0]);
+var store = PortalStore.Load(args.Length > 1 ? Path.GetFullPath(args[1]) : Path.Combine(AppContext.BaseDirectory, "data.json"));
 
 // The command line is ours alone: it is not handed to the host as configuration.
 var builder = WebApplication.CreateBuilder(new WebApplicationOptions { ContentRootPath = AppContext.BaseDirectory });
@@ -156,8 +143,7 @@ v1.MapGet("/datalog/system-power/{id}", (HttpRequest req, string id) =>
 {
     var (error, _, inst) = Check(req, id, needsService: true);
     if (error != null) return error;
-    if (Portal.Range(req) is not { } range) return Results.BadRequest();
-    var (from, to) = range;
+    var (from, to) = Portal.Range(req);
     var hours = Portal.Days(inst!, DateTime.Today)
         .SelectMany(d => Portal.Hours(d.Date, d.Data))
         .Where(h => h.Time >= from && h.Time <= to).ToList();
@@ -181,8 +167,7 @@ v1.MapGet("/datalog/system-energy/{id}", (HttpRequest req, string id) =>
 {
     var (error, _, inst) = Check(req, id, needsService: true);
     if (error != null) return error;
-    if (Portal.Range(req) is not { } range) return Results.BadRequest();
-    var (from, to) = range;
+    var (from, to) = Portal.Range(req);
     var days = Portal.Days(inst!, DateTime.Today)
         .Where(d => Portal.DayInRange(d.Date, from, to))
         .Select(d => (d.Date, Energy: Energy.Of(Portal.Hours(d.Date, d.Data)))).ToList();
@@ -207,8 +192,7 @@ v1.MapGet("/datalog/system-autarky/{id}", (HttpRequest req, string id) =>
 {
     var (error, _, inst) = Check(req, id, needsService: true);
     if (error != null) return error;
-    if (Portal.Range(req) is not { } range) return Results.BadRequest();
-    var (from, to) = range;
+    var (from, to) = Portal.Range(req);
     var days = Portal.Days(inst!, DateTime.Today).Where(d => Portal.DayInRange(d.Date, from, to)).ToList();
     var e = Energy.Of(days.SelectMany(d => Portal.Hours(d.Date, d.Data)));
     var totalDays = (to.Date - from.Date).Days + 1;
@@ -236,8 +220,7 @@ v1.MapGet("/messages/{id}", (HttpRequest req, string id) =>
 {
     var (error, _, inst) = Check(req, id);
     if (error != null) return error;
-    if (Portal.Range(req) is not { } range) return Results.BadRequest();
-    var (from, to) = range;
+    var (from, to) = Portal.Range(req);
     var today = DateTime.Today;
     return Results.Ok(inst!.Messages
         .Select(m => (Date: today.AddDays(m.Day) + m.TimeOfDay, m))
@@ -269,4 +252,3 @@ app.MapGet("/api/v2.0.0/serviceStatus/{language}/{service}", (string language, s
     }));
 
 app.Run(url);
-return 0;
