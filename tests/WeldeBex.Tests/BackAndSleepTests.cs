@@ -31,7 +31,7 @@ namespace WeldeBex.Tests
         [Fact]
         public void AsleepTheAppSendsNothingAndOnResumeItReloads()
         {
-            var portal = Portal.Start();
+            using var portal = Portal.Start();
             using var phone = new Phone(portal, Phone.NewFolder());
             phone.LogIn(Phone.DemoEmail, Phone.DemoPassword);
             phone.Screen("Last update: ");

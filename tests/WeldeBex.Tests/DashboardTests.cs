@@ -11,7 +11,7 @@ namespace WeldeBex.Tests
 
         static string Day(int offset) => DateTime.Today.AddDays(offset).ToString("yyyy-MM-dd", CultureInfo.InvariantCulture);
 
-        static string Text(JsonElement value, string format = "0.0") => value.GetSingle().ToString(format, English);
+        static string Text(JsonElement value) => Math.Abs(value.GetSingle()).ToString("0.0", English);
 
         [Fact]
         public void SynopticShowsPowerFlowBatteryAndDailyEnergy()
@@ -27,7 +27,8 @@ namespace WeldeBex.Tests
             var flow = phone.Screen("Last update: ");
             Assert.Contains("DashboardPage \"Demo Farmhouse\" > ContentPage \"Synoptic\"", page);
             Assert.Contains($"Label: \"{Text(power.GetProperty("Solar"))} kW\"", flow);
-            Assert.Contains($"Label: \"{Math.Abs(power.GetProperty("Load").GetSingle()).ToString("0.0", English)} kW\"", flow);
+            Assert.Contains($"Label: \"{Text(power.GetProperty("Load"))} kW\"", flow);
+            Assert.Contains($"Label: \"{Text(power.GetProperty("GridGenset"))} kW\"", flow);
             Assert.Contains("Dots: ", flow);
 
             phone.Do("swipe");
