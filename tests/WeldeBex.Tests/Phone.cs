@@ -19,6 +19,7 @@ namespace WeldeBex.Tests
     /// </summary>
     public class Program : IDisposable
     {
+        protected const int TimeoutSeconds = 20;
         protected static readonly string Root = FindRoot();
         static readonly string Configuration = Path.GetFileName(Path.GetDirectoryName(Path.TrimEndingDirectorySeparator(AppContext.BaseDirectory)));
 
@@ -56,9 +57,9 @@ namespace WeldeBex.Tests
         /// <summary>
         /// Waits for the next line that contains the text, and reads on from there.
         /// </summary>
-        public string WaitFor(string text, int seconds = 20)
+        public string WaitFor(string text)
         {
-            var deadline = DateTime.Now.AddSeconds(seconds);
+            var deadline = DateTime.Now.AddSeconds(TimeoutSeconds);
             lock (lines)
             {
                 while (true)
@@ -80,7 +81,7 @@ namespace WeldeBex.Tests
 
         public void WaitForExit()
         {
-            Assert.True(process.WaitForExit(20000), "still running:\n" + Output);
+            Assert.True(process.WaitForExit(TimeoutSeconds * 1000), "still running:\n" + Output);
         }
 
         protected void Send(string line)
@@ -183,8 +184,7 @@ namespace WeldeBex.Tests
         /// </summary>
         public string Screen(params string[] texts)
         {
-            const int seconds = 20;
-            var deadline = DateTime.Now.AddSeconds(seconds);
+            var deadline = DateTime.Now.AddSeconds(TimeoutSeconds);
             while (true)
             {
                 Send("dump");
