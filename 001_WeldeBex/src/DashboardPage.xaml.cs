@@ -48,22 +48,16 @@ namespace WeldeBex
         {
             get { return isValid; }
 
-            // Each set flips the flag whatever value is assigned. Setting it while valid
-            // invalidates and starts a background reload, and setting it while invalid just marks
-            // it valid again.
+            // Setting it to false invalidates and starts a background reload, even while a reload
+            // is running; setting it to true just marks it valid.
             set
             {
-                // IsBusy mirrors the assigned value, not the resulting isValid.
                 IsBusy = value;
+                isValid = value;
 
-                if (isValid)
+                if (!value)
                 {
-                    isValid = false;
                     Task.Run(() => ReloadData());
-                }
-                else
-                {
-                    isValid = true;
                 }
 
                 UpdateInstallationTitle();
@@ -117,8 +111,8 @@ namespace WeldeBex
 
         private async Task ReloadData()
         {
-            // Clears every tab's reload flag, then marks only the visible tab as done. The other
-            // tabs reload their data the next time they are selected.
+            // Clears every tab's reload flag, then reloads the visible tab. The other tabs reload
+            // their data the next time they are selected.
             CheckCurrentScreen();
             SetActivityIndicatorVisible(true);
             UpdateInstallationTitle();
@@ -128,7 +122,7 @@ namespace WeldeBex
             MessagingCenter.Send(Application.Current, "data_updating");
 
             await VStorage.GetInstallData();
-            // Set directly on the field so the IsValid toggle and its extra reload are not
+            // Set directly on the field so the setter's IsBusy and title updates are not
             // triggered.
             isValid = true;
 
@@ -171,21 +165,10 @@ namespace WeldeBex
         private void CheckCurrentScreen()
         {
             ClearTabbedPageReloadFlags();
-            var page = CurrentPage as ContentPage;
 
-            // The home tab's content is a Grid, so it matches none of these and no flag is set.
-            if (page.Content is NotifView)
-            {
-                isNotifViewReloaded = true;
-            }
-            else if (page.Content is GraphView)
-            {
-                isGraphViewReloaded = true;
-            }
-            else if (page.Content is InformationView)
-            {
-                isInfoViewReloaded = true;
-            }
+            // The tab on screen reloads as if it had just been selected; the home tab shows the
+            // data fetched by ReloadData.
+            Device.BeginInvokeOnMainThread(() => TabbedPage_CurrentPageChanged(this, EventArgs.Empty));
         }
 
         protected override void OnSizeAllocated(double width, double height)

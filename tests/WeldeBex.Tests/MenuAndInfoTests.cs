@@ -30,7 +30,7 @@ namespace WeldeBex.Tests
             phone.Do("tap https://portal.vendor.example");
             phone.WaitFor("[open] https://portal.vendor.example");
 
-            phone.Do("tab Synoptic", "menu", "tap Garage roof", "tab Infos");
+            phone.Do("menu", "tap Garage roof");
             phone.Screen("Label titleLabel: \"Garage roof\"", "Image imgInstall: WeldeBex.Resources.Drawable.logo_valvalix_square.png");
             phone.Do("swipe");
             Assert.Contains("About the manufacturer", phone.Screen("Carousel: page 2"));
