@@ -35,7 +35,7 @@ namespace WeldeBex
         protected override void OnStart()
         {
             ServiceCheck.checkAPIServiceStatus();
-            VStorage.GraphsMaxDate = DateTime.UtcNow.Date;
+            VStorage.GraphsMaxDate = DateTime.Today;
             VStorage.GraphsMinDate = DateTime.Today.AddDays(-7);
         }
 
@@ -50,7 +50,7 @@ namespace WeldeBex
             ServiceCheck.checkAPIServiceStatus();
             // Resume repeats the OnStart setup, then also reloads availability dates and stored
             // data.
-            VStorage.GraphsMaxDate = DateTime.UtcNow.Date;
+            VStorage.GraphsMaxDate = DateTime.Today;
             VStorage.GraphsMinDate = DateTime.Today.AddDays(-7);
             VStorage.GetAvailabilityDates();
             refreshDatas();

@@ -17,7 +17,7 @@ namespace WeldeBex
         {
             var installationBattery = Storage.VStorage.InstallBattery;
 
-            labelNoBSP.IsVisible = false;
+            labelNoBSP.IsVisible = installationBattery == null;
 
             var sPowerNotAvailable = AppResources.BatteryInfoPowerLabel + ": --";
             var sVoltageNotAvailable = AppResources.BatteryInfoVoltageLabel + ": --";

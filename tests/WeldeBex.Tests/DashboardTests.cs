@@ -53,6 +53,7 @@ namespace WeldeBex.Tests
             var battery = phone.Screen("labelSoc");
             Assert.Contains("Label labelSoc: \"State of charge: --\"", battery);
             Assert.Contains("Image imageBattery: WeldeBex.Resources.Drawable.battery_no_bsp.png", battery);
+            Assert.Contains("Label labelNoBSP: \"No battery information available for this installation.\"", battery);
             phone.Do("swipe");
             phone.Screen("No energy data available");
             phone.Do("tab Notifs");
@@ -62,7 +63,7 @@ namespace WeldeBex.Tests
         [Fact]
         public void GraphsShowTheRangePickedInTheCalendar()
         {
-            using var portal = Portal.Start();
+            using var portal = Portal.Start(data => data.Replace("\"day\": -4", "\"day\": -5"));
             var folder = Phone.NewFolder();
             using (var phone = new Phone(portal, folder))
             {
@@ -76,20 +77,20 @@ namespace WeldeBex.Tests
                 phone.Screen("Self-sufficiency: ");
                 phone.Do("tap ButtonCal");
                 phone.WaitFor("[popup] ChooseDatePopup");
-                Assert.Contains($"Calendar DatePicker: {Day(-4)}..{Day(0)}, blackout [{Day(1)} {Day(-2)}]", phone.Screen("Calendar"));
-                phone.Do($"range {Day(-2)} {Day(0)}");
-                phone.WaitFor($"[error] {Day(-2)} cannot be picked");
-                phone.Do($"range {Day(-4)} {Day(-3)}", "tap OK");
+                Assert.Contains($"Calendar DatePicker: {Day(-5)}..{Day(0)}, blackout [{Day(1)} {Day(-2)} {Day(-4)}]", phone.Screen("Calendar"));
+                phone.Do($"range {Day(-4)} {Day(-3)}");
+                phone.WaitFor($"[error] {Day(-4)} cannot be picked");
+                phone.Do($"range {Day(-5)} {Day(-3)}", "tap OK");
                 phone.WaitFor("[popup closed]");
 
-                var totals = portal.Get($"datalog/system-autarky/1001?from={Day(-4)}T00:00:00&to={Day(-3)}T23:59:59", Phone.DemoEmail, Phone.DemoPassword);
-                phone.Screen("2 days, 0 missing", $"Own production={totals[0].GetProperty("Points")[0].GetProperty("y").GetSingle().ToString("0.###", CultureInfo.InvariantCulture)}");
+                var totals = portal.Get($"datalog/system-autarky/1001?from={Day(-5)}T00:00:00&to={Day(-3)}T23:59:59", Phone.DemoEmail, Phone.DemoPassword);
+                phone.Screen("3 days, 1 missing", $"Own production={totals[0].GetProperty("Points")[0].GetProperty("y").GetSingle().ToString("0.###", CultureInfo.InvariantCulture)}");
 
                 phone.Do("tap powerProfileButton");
-                phone.Screen($"FastLineSeries \"Solar\" 48 points, x {Day(-4)} 00:00..{Day(-3)} 23:00", "\"Battery SOC\" 48 points", "second axis");
+                phone.Screen($"FastLineSeries \"Solar\" 48 points, x {Day(-5)} 00:00..{Day(-3)} 23:00", "\"Battery SOC\" 48 points", "second axis");
 
                 phone.Do("tap energyBalanceButton");
-                Assert.DoesNotContain(Day(0) + " 00:00", phone.Screen($"ColumnSeries \"Solar production\" 2 points, {Day(-4)} 00:00="));
+                Assert.DoesNotContain(Day(0) + " 00:00", phone.Screen($"ColumnSeries \"Solar production\" 2 points, {Day(-5)} 00:00="));
             }
         }
 

@@ -128,6 +128,7 @@ namespace WeldeBex.Tests
             Assert.Equal(new[] { "autarky-grid", "autarky-solar" }, data.Graphics[0].Parts.Select(part => part.Title));
             var coverage = (GraphDoughnutSolarCoverage)data.Graphics[2];
             Assert.Equal(new[] { 73d, 27d }, coverage.Parts.Select(part => Math.Round(part.Value, 3)));
+            Assert.Equal("Solar coverage : 73.0%", coverage.FormattedTitle);
             Assert.Null(coverage.Parts[1].Title);
             Assert.Equal(new[] { "AutarkyInfoDates", "total-production" }, data.Informations.Select(info => info.Title));
             Assert.Equal("12.5 kWh", data.Informations[1].ToString());

@@ -7,7 +7,7 @@ namespace WeldeBex.Models
     /// </summary>
     public class GraphDoughnutSolarCoverage : GraphDoughnut
     {
-        public new string FormattedTitle => string.Format(Title, ValueInTitle <= 0 ? string.Format(" : {0}%", ValueInTitle) : "")
+        public new string FormattedTitle => string.Format(Title, ValueInTitle <= 100 ? string.Format(" : {0:F1}%", ValueInTitle) : "")
             + (ValueInTitle > 100 ? ". " + AppResources.AutarkyGraphSolarCoverageTitleProduceMore : "");
     }
 }

@@ -84,7 +84,7 @@ namespace WeldeBex.Storage
                     // the oldest, adding every day not in the list as blacked out. Example: with
                     // dates 5th, 4th and 2nd, the blacked out days are the 6th and the 3rd. The
                     // loop stops once the last date has been matched.
-                    for (var i = -1; current >= stop && i < dates.Count - 2; current = current.AddDays(-1))
+                    for (var i = -1; current >= stop && i < dates.Count - 1; current = current.AddDays(-1))
                     {
                         if (current == dates[i + 1])
                         {
