@@ -74,7 +74,7 @@ namespace WeldeBex
                 var menuPage = Application.Current.MainPage as FlyoutPage;
                 if (menuPage != null)
                 {
-                    menuPage.Parent = master;
+                    menuPage.Flyout = master;
                     // Only a dashboard shown on top of the detail stack is flagged.
                     if ((menuPage.Detail as NavigationPage)?.CurrentPage is DashboardPage dashboardPage)
                     {

@@ -75,7 +75,11 @@ namespace WeldeBex
             // "data_updated" message.
             DisplayData();
 
-            MessagingCenter.Subscribe<Xamarin.Forms.Application>(Application.Current, "data_updated", (sender) =>
+            // One subscription while the view has a parent, none once it is removed.
+            MessagingCenter.Unsubscribe<Xamarin.Forms.Application>(this, "data_updated");
+            if (Parent == null)
+                return;
+            MessagingCenter.Subscribe<Xamarin.Forms.Application>(this, "data_updated", (sender) =>
             {
                 // The message callback can arrive off the UI thread, and the labels must only be
                 // updated on the main thread.

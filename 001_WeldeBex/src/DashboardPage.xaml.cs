@@ -258,7 +258,10 @@ namespace WeldeBex
         protected override void OnParentSet()
         {
             base.OnParentSet();
-            MessagingCenter.Subscribe<Application>(Application.Current, "alert_network", (sender) =>
+            MessagingCenter.Unsubscribe<Application>(this, "alert_network");
+            if (Parent == null)
+                return;
+            MessagingCenter.Subscribe<Application>(this, "alert_network", (sender) =>
             {
                 // The alert is shown on the main thread because the message may be sent from any
                 // thread.

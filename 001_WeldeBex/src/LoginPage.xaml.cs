@@ -127,6 +127,7 @@ namespace WeldeBex
                 this.ActivityIndicator.IsVisible = false;
                 this.ActivityIndicator.IsRunning = false;
             }
+            IsBusy = false;
         }
 
         //Check entries are empty or not

@@ -35,6 +35,8 @@ namespace WeldeBex
 
         private int direction;
 
+        private bool isAnimating, wasShown;
+
         public Flow()
         {
             InitializeComponent();
@@ -190,8 +192,16 @@ namespace WeldeBex
             }
         }
 
+        protected override void OnParentSet()
+        {
+            base.OnParentSet();
+            if (Parent != null && !isAnimating)
+                FlowAnimation();
+        }
+
         public async void FlowAnimation()
         {
+            isAnimating = true;
             // The step is skipped for NaN and for a zero direction, but the loop still reschedules
             // itself, so the animation resumes when a new FlowValue arrives.
             if (!Double.IsNaN(this.CurrentActive) && direction != 0)
@@ -204,10 +214,16 @@ namespace WeldeBex
                 else if (this.CurrentActive < -1)
                     this.CurrentActive = this.Children.Count + 1;
             }
-            // One step every 200 ms. The method calls itself after each await for the lifetime of
-            // the control and has no stop condition.
+            // One step every 200 ms. Once shown, the loop ends when the control or its page leaves
+            // the application, and starts again when the control is put back on a parent.
             await Task.Delay(200);
-            this.FlowAnimation();
+            Element root = this;
+            while (root.Parent != null)
+                root = root.Parent;
+            wasShown |= root is Application;
+            isAnimating = root is Application || !wasShown;
+            if (isAnimating)
+                this.FlowAnimation();
         }
 
     }

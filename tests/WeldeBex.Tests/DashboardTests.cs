@@ -58,6 +58,15 @@ namespace WeldeBex.Tests
             phone.Screen("No energy data available");
             phone.Do("tab Notifs");
             phone.Screen("No messages in the last 14 days");
+
+            portal.Dispose();
+            using (Portal.Start(port: new Uri(portal.Url).Port))
+            {
+                phone.Do("tab Synoptic", "tap RefreshButton");
+                phone.Screen("Last update: ");
+            }
+            phone.Do("tap RefreshButton");
+            phone.Screen("Update failed: ");
         }
 
         [Fact]

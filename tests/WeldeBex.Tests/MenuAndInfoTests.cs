@@ -50,6 +50,8 @@ namespace WeldeBex.Tests
             var found = phone.Screen("SearchBar searchBar: \"SUN\"");
             Assert.Contains("Row: \"Maison Sunny\"", found);
             Assert.DoesNotContain("Row: \"Garage roof\"", found);
+            phone.Do("home", "open");
+            phone.Screen("SearchBar searchBar: \"\"", "Row: \"Garage roof\"");
 
             phone.Do("tap Maison Sunny");
             phone.WaitFor("[page] FlyoutPage > DashboardPage \"Maison Sunny\" > ContentPage \"Synoptic\"");

@@ -108,7 +108,8 @@ namespace WeldeBex.Tests
     }
 
     /// <summary>
-    /// The portal stand-in on a free port of this machine, from its data file or a changed copy.
+    /// The portal stand-in on a free port of this machine or the one given, from its data file or a
+    /// changed copy.
     /// </summary>
     public sealed class Portal : Program
     {
@@ -120,11 +121,11 @@ namespace WeldeBex.Tests
             WaitFor("listening");
         }
 
-        public static Portal Start(Func<string, string> change = null)
+        public static Portal Start(Func<string, string> change = null, int port = 0)
         {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
+            var listener = new TcpListener(IPAddress.Loopback, port);
             listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            port = ((IPEndPoint)listener.LocalEndpoint).Port;
             listener.Stop();
             var dataFile = Path.Combine(Path.GetTempPath(), $"portal-{port}.json");
             var data = File.ReadAllText(Path.Combine(Root, "stubs", "PortalServer", "data.json"));

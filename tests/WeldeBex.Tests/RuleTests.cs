@@ -47,6 +47,14 @@ namespace WeldeBex.Tests
             return flow.CurrentActive;
         }
 
+        static bool MovesAgain(Flow flow)
+        {
+            Thread.Sleep(500);
+            var active = flow.CurrentActive;
+            Thread.Sleep(500);
+            return !flow.CurrentActive.Equals(active);
+        }
+
         [Fact]
         public void FlowPlacesItsDotsAlongItsOrientationAndMovesThemWithTheSign()
         {
@@ -71,6 +79,17 @@ namespace WeldeBex.Tests
             Assert.Equal(-5, right.CurrentActive);
             right.FlowValue = float.NaN;
             Assert.True(double.IsNaN(right.CurrentActive));
+
+            var shown = new Flow { FlowValue = 2 };
+            var host = new StackLayout { Children = { shown } };
+            Application.Current.MainPage = new ContentPage { Content = host };
+            NextActive(shown);
+            host.Children.Remove(shown);
+            Assert.False(MovesAgain(shown));
+            host.Children.Add(shown);
+            Assert.True(MovesAgain(shown));
+            Application.Current.MainPage = new ContentPage();
+            Assert.False(MovesAgain(shown));
 
             var opacity = new FlowOpacityConverter();
             Assert.Equal(1d, opacity.Convert(3d, typeof(double), 3, null));

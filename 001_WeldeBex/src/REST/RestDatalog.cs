@@ -19,8 +19,8 @@ namespace WeldeBex.REST
         public const string TO_QUERY_PARAM_KEY = "to";
 
         /// <summary>
-        /// One source is shared by every request from this instance. Once cancelled it stays
-        /// cancelled, so later calls on the same instance fail.
+        /// One source is shared by every running request from this instance. A cancel replaces it,
+        /// so later calls on the same instance still run.
         /// </summary>
         internal CancellationTokenSource CancelTokenSource;
 
@@ -42,6 +42,7 @@ namespace WeldeBex.REST
         public void CancelAllRunningRequests()
         {
             CancelTokenSource.Cancel();
+            api.CancelTokenSource = CancelTokenSource = new CancellationTokenSource();
         }
         
         public async Task<(HttpStatusCode, List<DateTime>)> GetAvailableDates(string user, string password, string idInstallation)

@@ -37,6 +37,7 @@ namespace WeldeBex.REST
         public void CancelAllRunningRequests()
         {
             CancelTokenSource.Cancel();
+            api.CancelTokenSource = CancelTokenSource = new CancellationTokenSource();
         }
 
         public async Task<(HttpStatusCode, List<Installation>)> GetInstallations(string user, string password)

@@ -36,6 +36,7 @@ namespace WeldeBex.Storage
             SecureStorage.RemoveAll();
             mCurrentPash = null;
             mCurrentUash = null;
+            mInstallations = null;
             if (Application.Current.Properties.ContainsKey(kInstallations))
                 Application.Current.Properties.Remove(kInstallations);
             if (Application.Current.Properties.ContainsKey(kInstallationID))

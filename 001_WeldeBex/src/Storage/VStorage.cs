@@ -22,7 +22,7 @@ namespace WeldeBex.Storage
         public static bool LastRequestSucceded { get; private set; }
 
         /// <summary>
-        /// This only changes from true to false. Nothing shown sets it back to true.
+        /// False after a service-unavailable answer, true again after a successful one.
         /// </summary>
         public static bool IsServiceAvailable { get; private set; } = true;
 
@@ -141,6 +141,7 @@ namespace WeldeBex.Storage
             if (lResponse == System.Net.HttpStatusCode.OK)
             {
                 IsAuthorized = true;
+                IsServiceAvailable = true;
                 
                 InstallPower = synoptic.Power;
                 InstallBattery = synoptic.Battery;

@@ -63,9 +63,9 @@ namespace WeldeBex.ViewModel
 
             HasData = true;
             AutarkyData = AutarkyApiToDataConverter.convertGraphAutarkyToAutarkyData(result.Item2);
-            // Runs only after a 200 response, so the converted data is expected to hold at least
-            // one entry; First() throws on an empty list.
-            AutarkyData.Informations.First().ShowLineUpper = false;
+            // The first info row, if any, has no line above it.
+            if (AutarkyData.Informations.Any())
+                AutarkyData.Informations.First().ShowLineUpper = false;
         }
 
     }

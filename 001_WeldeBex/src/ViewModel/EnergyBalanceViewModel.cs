@@ -47,9 +47,8 @@ namespace WeldeBex.ViewModel
             {
                 var _series = new ChartSeriesCollection();
 
-                // The unit shown is taken from the first series, visible or not; an empty result
-                // list makes First throw here.
-                Unit = result.Item2.First().Unit;
+                // The unit shown is taken from the first series, visible or not; none without series.
+                Unit = result.Item2.FirstOrDefault()?.Unit;
 
                 result.Item2.Where(s => s.Visible).ToList().ForEach(serie =>
                 {

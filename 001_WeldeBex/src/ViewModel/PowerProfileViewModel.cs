@@ -51,8 +51,8 @@ namespace WeldeBex.ViewModel
             if (result.Item1 == HttpStatusCode.OK)
             {
                 var series = new ChartSeriesCollection();
-                // First series defines the primary unit; an empty list throws on First.
-                Unit = result.Item2.First().Unit;
+                // First series defines the primary unit; none without series.
+                Unit = result.Item2.FirstOrDefault()?.Unit;
 
                 result.Item2.Where(s => s.Visible).ToList().ForEach(serie =>
                 {
