@@ -29,8 +29,8 @@ namespace WeldeBex.Droid
         protected override void OnResume()
         {
             base.OnResume();
-            Intent unitsActivity = new Intent(Android.App.Application.Context, typeof (MainActivity));
-            StartActivity(unitsActivity);
+            Intent mainActivity = new Intent(Android.App.Application.Context, typeof (MainActivity));
+            StartActivity(mainActivity);
         }
 
         /// <summary>
