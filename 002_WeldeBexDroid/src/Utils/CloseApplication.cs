@@ -1,4 +1,3 @@
-using Android.App;
 using WeldeBex.Utils;
 using Xamarin.Forms;
 
@@ -12,7 +11,7 @@ namespace WeldeBex.Droid.Utils
         /// </summary>
         public void closeApplication()
         {
-            ((Activity)MainActivity.Instance).FinishAffinity();
+            MainActivity.Instance.FinishAffinity();
         }
     }
 }
