@@ -134,9 +134,9 @@ namespace WeldeBex
             {
                 // The setter raises ShowMessageBar, so the bar appears in landscape when the
                 // request failed.
-                hasError = (!VStorage.LastRequestSucceded);
+                hasError = (!VStorage.LastRequestSucceeded);
 
-                if (VStorage.LastRequestSucceded)
+                if (VStorage.LastRequestSucceeded)
                 {
                     StatusInformation.Text = AppResources.StatusInfoLastUpdateLabel + ": " + DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss");
                 }

@@ -13,7 +13,7 @@ namespace WeldeBex
     public partial class GraphView : ContentView
     {
         public const string DISABLE_BUTTON_COLOR_KEY = "DisabledButtonColor";
-        public const string VALVALIX_PRYMARY_COLOR_KEY = "ValvalixPrimary";
+        public const string VALVALIX_PRIMARY_COLOR_KEY = "ValvalixPrimary";
         public const string GRAPH_POWER_PROFILE_DESCRIPTION_KEY = "GraphPowerProfileDescription";
         public const string GRAPH_ENERGY_BALANCE_DESCRIPTION_KEY = "GraphEnergyBalanceDescription";
 
@@ -22,7 +22,7 @@ namespace WeldeBex
         /// resources by then.
         /// </summary>
         public static readonly Color DisableButtonColor = (Color)Xamarin.Forms.Application.Current.Resources[DISABLE_BUTTON_COLOR_KEY];
-        public static readonly Color ValvalixPrimaryColor = (Color)Xamarin.Forms.Application.Current.Resources[VALVALIX_PRYMARY_COLOR_KEY];
+        public static readonly Color ValvalixPrimaryColor = (Color)Xamarin.Forms.Application.Current.Resources[VALVALIX_PRIMARY_COLOR_KEY];
 
         public static readonly ImageSource GraphCalendar = ImageSource.FromResource("WeldeBex.Resources.Drawable.graph_calendar.png");
         public static readonly ImageSource GraphCalendarSelected = ImageSource.FromResource("WeldeBex.Resources.Drawable.graph_calendar_selected.png");
@@ -45,13 +45,13 @@ namespace WeldeBex
 
         public ChooseDatePopup ChooseDatePopup { get; private set; } = new ChooseDatePopup();
 
-        private bool useDefaultStorageRage;
+        private bool useDefaultStorageRange;
 
         public GraphView()
         {
             // Set before InitializeComponent so any reload during start-up keeps the range already
             // in VStorage.
-            useDefaultStorageRage = true;
+            useDefaultStorageRange = true;
             InitializeComponent();
 
             UpdateTitle();
@@ -167,7 +167,7 @@ namespace WeldeBex
             {
                 // Once the user confirms a range, later reloads write the calendar selection into
                 // VStorage instead of keeping its default range.
-                useDefaultStorageRage = false;
+                useDefaultStorageRange = false;
                 ReloadData();
             }          
         }
@@ -220,10 +220,10 @@ namespace WeldeBex
             // stays up.
             IsBusy = true;
 
-            // Only read while useDefaultStorageRage is false; until the popup has been confirmed
+            // Only read while useDefaultStorageRange is false; until the popup has been confirmed
             // this range is ignored.
             SelectionRange newRange = ChooseDatePopup.Calendar.SelectedRange as SelectionRange;
-            if (useDefaultStorageRage == false)
+            if (useDefaultStorageRange == false)
             {
                 VStorage.GraphsMinDate = newRange.StartDate;
                 VStorage.GraphsMaxDate = newRange.EndDate;

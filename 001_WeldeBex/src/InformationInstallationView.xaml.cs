@@ -65,8 +65,8 @@ namespace WeldeBex
             RestInstallation restInstall = new RestInstallation();
             String hashPass = await Storage.Storage.PasswordHashAsync();
             String hashUser = await Storage.Storage.UserHashAsync();
-            String hashInstall = Storage.Storage.CurrentInstallationID();
-            (HttpStatusCode, PicturesData) respInstallPictures = await restInstall.GetInstallationPictures(hashUser, hashPass, hashInstall);
+            String installationID = Storage.Storage.CurrentInstallationID();
+            (HttpStatusCode, PicturesData) respInstallPictures = await restInstall.GetInstallationPictures(hashUser, hashPass, installationID);
             // UI controls may only be changed on the main thread, and LoadData resumes on a pool
             // thread, so the image update is posted back here.
             MainThread.BeginInvokeOnMainThread(() =>

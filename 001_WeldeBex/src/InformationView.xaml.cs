@@ -45,15 +45,15 @@ namespace WeldeBex
         {
             Task.Run(() =>
             {
-                return ReloadInforamtionsAsync();
+                return ReloadInformationsAsync();
             }); //Fire and forget
         }
 
-        async Task ReloadInforamtionsAsync()
+        async Task ReloadInformationsAsync()
         {
             // Runs on a thread-pool thread, so the carousel must only be touched through the
             // main-thread dispatch below.
-            await Storage.VStorage.GetIntallInfos();
+            await Storage.VStorage.GetInstallInfos();
             mInstallInfos = Storage.VStorage.InstallInfos;
             // Views are built and assigned on the UI thread because the CarouselView binding
             // reacts to ContentViews changes.

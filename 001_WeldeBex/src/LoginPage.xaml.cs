@@ -190,10 +190,10 @@ namespace WeldeBex
             CultureInfo.DefaultThreadCurrentCulture = ci;
             CultureInfo.DefaultThreadCurrentUICulture = ci;
             currentSelectedValue = selectedValue;
-            GoToFirstPageAsync();
+            GoToFirstPage();
         }
 
-        private void GoToFirstPageAsync()
+        private void GoToFirstPage()
         {
             // Update ui langage
             ((App)Application.Current).InvalidateUI();

@@ -19,7 +19,7 @@ namespace WeldeBex.Storage
         public static InstallationInformations InstallInfos { get; set; }
         public static List<GraphLine> Lines { get; set; }
         public static List<Message> Messages { get; set; }
-        public static bool LastRequestSucceded { get; private set; }
+        public static bool LastRequestSucceeded { get; private set; }
 
         /// <summary>
         /// False after a service-unavailable answer, true again after a successful one.
@@ -157,9 +157,9 @@ namespace WeldeBex.Storage
                 IsServiceAvailable = false;
             }
             // Status 0, which means no response or a sleeping app, counts as failure.
-            LastRequestSucceded = (int) lResponse < 300 && (int) lResponse >= 200;
+            LastRequestSucceeded = (int) lResponse < 300 && (int) lResponse >= 200;
         }
-        public static async Task GetIntallInfos()
+        public static async Task GetInstallInfos()
         {
             var password = await Storage.PasswordHashAsync();
             var user = await Storage.UserHashAsync();
@@ -187,9 +187,9 @@ namespace WeldeBex.Storage
             var user = await Storage.UserHashAsync();
             var idInstallation = Storage.CurrentInstallationID();
             // The messages cover the last 14 days up to today.
-            var detedDateRange = new DateRange {FromDate = DateTime.Today.AddDays(-14), ToDate = DateTime.Today};
+            var dateRange = new DateRange {FromDate = DateTime.Today.AddDays(-14), ToDate = DateTime.Today};
 
-            var (lResponse, messages) = await restMessages.GetAllMessages(user, password, idInstallation, detedDateRange);
+            var (lResponse, messages) = await restMessages.GetAllMessages(user, password, idInstallation, dateRange);
             if (lResponse == System.Net.HttpStatusCode.OK)
             {
                 IsAuthorized = true;

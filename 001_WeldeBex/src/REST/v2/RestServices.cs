@@ -13,7 +13,7 @@ namespace WeldeBex.REST.v2
 
 		public const string SERVICE_STATUS_PATH = "/serviceStatus/{0}/{1}";
 
-		public const string SERVICE_INDENTIFIER = "esmo";
+		public const string SERVICE_IDENTIFIER = "esmo";
 
 		private APIv2 APIv2;
 
@@ -28,7 +28,7 @@ namespace WeldeBex.REST.v2
 		{
 			// Language code goes first, then the service identifier, e.g.
 			// "/serviceStatus/en/esmo".
-			IRestResponse rsp = await APIv2.Get(string.Format(SERVICE_STATUS_PATH, culture.TwoLetterISOLanguageName, SERVICE_INDENTIFIER));
+			IRestResponse rsp = await APIv2.Get(string.Format(SERVICE_STATUS_PATH, culture.TwoLetterISOLanguageName, SERVICE_IDENTIFIER));
 
 			try
 			{
