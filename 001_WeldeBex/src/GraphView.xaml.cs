@@ -178,8 +178,6 @@ namespace WeldeBex
             // as the start and its first entry as the end.
             if (VStorage.HasAvailableDates() && VStorage.AvailableDates.Count > 1)
             {
-                var tmp = VStorage.AvailableDates;
-
                 // Any failure while building the limit is swallowed, leaving the previous limit
                 // and focus in place.
                 try
@@ -195,8 +193,7 @@ namespace WeldeBex
                 {
                 }
 
-                var dateList = VStorage.BlackoutDates;
-                ChooseDatePopup.BlackoutDates = dateList;
+                ChooseDatePopup.BlackoutDates = VStorage.BlackoutDates;
                 // Runs after the focus date is set, so the focus ends on the range start rather
                 // than on the newest available date.
                 UpdateSelectedRangeFromVStorage();

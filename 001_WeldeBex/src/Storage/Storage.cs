@@ -129,10 +129,9 @@ namespace WeldeBex.Storage
                     mInstallations = lInstallations;
                 }
             }
-            var lHasItems = lInstallations.Count();
             // On an empty result a placeholder with ID -2 is returned but never cached, so each
             // call builds a new one until real installations are stored.
-            if (lHasItems == 0)
+            if (lInstallations.Count() == 0)
             {
                 // if nothing, plot enpty 'Installation'
                 var lNullInstallation = new Installation
