@@ -16,10 +16,10 @@ namespace WeldeBex
         /// </summary>
         public static readonly Brush COLOR = (Application.Current.Resources["ValvalixBlueBrush"] as Brush);
 
-        public static BindableProperty FlowValueProperty = BindableProperty.Create("FlowValue", typeof(float), typeof(float), null, BindingMode.OneWay, null, null, null, null, null);
+        public static BindableProperty FlowValueProperty = BindableProperty.Create("FlowValue", typeof(float), typeof(float), null, BindingMode.OneWay);
         public float FlowValue { get => (float)GetValue(FlowValueProperty); set => SetValue(FlowValueProperty, value); }
 
-        public static BindableProperty FlowOrientationProperty = BindableProperty.Create("FlowOrientation", typeof(FlowOrientation), typeof(FlowOrientation), null, BindingMode.OneWay, null, null, null, null, null);
+        public static BindableProperty FlowOrientationProperty = BindableProperty.Create("FlowOrientation", typeof(FlowOrientation), typeof(FlowOrientation), null, BindingMode.OneWay);
         public FlowOrientation FlowOrientation { get => (FlowOrientation)GetValue(FlowOrientationProperty); set => SetValue(FlowOrientationProperty, value); }
 
         private double size;

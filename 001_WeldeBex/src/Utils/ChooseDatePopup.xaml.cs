@@ -13,17 +13,17 @@ namespace WeldeBex.Utils
         public enum Return { Cancel, Ok }
         public Command CancelCommand => new Command(() => Dismiss(Return.Cancel));
         public Command OkCommand => new Command(() => Dismiss(Return.Ok));
-        public static BindableProperty dateLimitProperty = BindableProperty.Create(nameof(WeldeBex.Utils.ChooseDatePopup.DateLimit), typeof(WeldeBex.Models.DateRange), typeof(WeldeBex.Models.DateRange), (object)null, Xamarin.Forms.BindingMode.TwoWay, (Xamarin.Forms.BindableProperty.ValidateValueDelegate)null, (Xamarin.Forms.BindableProperty.BindingPropertyChangedDelegate)null, (Xamarin.Forms.BindableProperty.BindingPropertyChangingDelegate)null, (Xamarin.Forms.BindableProperty.CoerceValueDelegate)null, (Xamarin.Forms.BindableProperty.CreateDefaultValueDelegate)null);
-        public WeldeBex.Models.DateRange DateLimit
+        public static BindableProperty dateLimitProperty = BindableProperty.Create(nameof(DateLimit), typeof(Models.DateRange), typeof(Models.DateRange), null, BindingMode.TwoWay);
+        public Models.DateRange DateLimit
         {
-            get { return (WeldeBex.Models.DateRange)GetValue(dateLimitProperty); }
+            get { return (Models.DateRange)GetValue(dateLimitProperty); }
             set { SetValue(dateLimitProperty, value); }
         }
 
-        public static BindableProperty blackoutDatesProperty = BindableProperty.Create(nameof(WeldeBex.Utils.ChooseDatePopup.BlackoutDates), typeof(System.Collections.Generic.List<System.DateTime>), typeof(System.Collections.Generic.List<System.DateTime>), (object)null, Xamarin.Forms.BindingMode.TwoWay, (Xamarin.Forms.BindableProperty.ValidateValueDelegate)null, (Xamarin.Forms.BindableProperty.BindingPropertyChangedDelegate)null, (Xamarin.Forms.BindableProperty.BindingPropertyChangingDelegate)null, (Xamarin.Forms.BindableProperty.CoerceValueDelegate)null, (Xamarin.Forms.BindableProperty.CreateDefaultValueDelegate)null);
-        public System.Collections.Generic.List<System.DateTime> BlackoutDates
+        public static BindableProperty blackoutDatesProperty = BindableProperty.Create(nameof(BlackoutDates), typeof(List<DateTime>), typeof(List<DateTime>), null, BindingMode.TwoWay);
+        public List<DateTime> BlackoutDates
         {
-            get { return (System.Collections.Generic.List<System.DateTime>)GetValue(blackoutDatesProperty); }
+            get { return (List<DateTime>)GetValue(blackoutDatesProperty); }
             set { SetValue(blackoutDatesProperty, value); }
         }
 
@@ -39,10 +39,10 @@ namespace WeldeBex.Utils
             set => DatePicker.SelectedRange = value; 
         }
 
-        public static BindableProperty focusDatesProperty = BindableProperty.Create(nameof(WeldeBex.Utils.ChooseDatePopup.FocusDate), typeof(System.DateTime), typeof(System.DateTime), (object)null, Xamarin.Forms.BindingMode.TwoWay, (Xamarin.Forms.BindableProperty.ValidateValueDelegate)null, (Xamarin.Forms.BindableProperty.BindingPropertyChangedDelegate)null, (Xamarin.Forms.BindableProperty.BindingPropertyChangingDelegate)null, (Xamarin.Forms.BindableProperty.CoerceValueDelegate)null, (Xamarin.Forms.BindableProperty.CreateDefaultValueDelegate)null);
-        public System.DateTime FocusDate
+        public static BindableProperty focusDatesProperty = BindableProperty.Create(nameof(FocusDate), typeof(DateTime), typeof(DateTime), null, BindingMode.TwoWay);
+        public DateTime FocusDate
         {
-            get { return (System.DateTime)GetValue(focusDatesProperty); }
+            get { return (DateTime)GetValue(focusDatesProperty); }
             set { SetValue(focusDatesProperty, value); }
         }
     }
