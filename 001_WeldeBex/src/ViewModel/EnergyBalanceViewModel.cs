@@ -52,7 +52,7 @@ namespace WeldeBex.ViewModel
 
                 result.Item2.Where(s => s.Visible).ToList().ForEach(serie =>
                 {
-                    var ColumnSeries = new ColumnSeries
+                    var columnSeries = new ColumnSeries
                     {
                         ItemsSource = serie.Points,
                         XBindingPath = "x",
@@ -67,10 +67,10 @@ namespace WeldeBex.ViewModel
                     // palette colour.
                     if (Application.Current.Resources.TryGetValue(resourceKey, out object resource))
                     {
-                        ColumnSeries.Color = (Xamarin.Forms.Color)resource;
+                        columnSeries.Color = (Xamarin.Forms.Color)resource;
                     }
 
-                    _series.Add(ColumnSeries);
+                    _series.Add(columnSeries);
                 });
 
                 // Built in a local collection and assigned once, so the chart gets a single

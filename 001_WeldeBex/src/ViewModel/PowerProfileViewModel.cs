@@ -56,7 +56,7 @@ namespace WeldeBex.ViewModel
 
                 result.Item2.Where(s => s.Visible).ToList().ForEach(serie =>
                 {
-                    var LineSeries = new FastLineSeries
+                    var lineSeries = new FastLineSeries
                     {
                         ItemsSource = serie.Points,
                         XBindingPath = "x",
@@ -67,17 +67,17 @@ namespace WeldeBex.ViewModel
                     // Any unit other than the primary one is plotted on Axis2, whatever that unit
                     // is.
                     if (serie.Unit != Unit)
-                        LineSeries.YAxis = Axis2;
+                        lineSeries.YAxis = Axis2;
 
 
                     string resourceKey = "color_" + serie.UserRef;
 
                     if (Application.Current.Resources.TryGetValue(resourceKey, out object resource))
                     {
-                        LineSeries.Color = (Xamarin.Forms.Color)resource;
+                        lineSeries.Color = (Xamarin.Forms.Color)resource;
                     }
 
-                    series.Add(LineSeries);
+                    series.Add(lineSeries);
                 });
 
                 // Assigned whole so the chart sees one change.
