@@ -21,7 +21,7 @@ namespace WeldeBex.REST.v2
 
 		private RestServices()
 		{
-			APIv2 = new APIv2(new global::System.Threading.CancellationTokenSource());
+			APIv2 = new APIv2(new System.Threading.CancellationTokenSource());
 		}
 
 		public async Task<(HttpStatusCode StatusCode, ServiceStatus ServiceStatus)> GetServiceStatus(CultureInfo culture)
